@@ -1,7 +1,5 @@
 using Launcher.Core.Resources;
 using Launcher.Share;
-using Launcher.Share.Constants;
-using Launcher.Share.Enums;
 using Launcher.Share.Extensions;
 using Launcher.Share.Interfaces;
 using Launcher.Share.ViewModels;
@@ -376,7 +374,7 @@ namespace Launcher.Core.Services
             // Also true when the directory was already missing, since nothing is left to delete.
             return true;
         }
-        public async Task<(string Name, string version)[]> GetPatchs(Share.Games game)
+        public async Task<(string Nome, string Caminho)[]> GetPatchs(Share.Games game)
         {
             FilesUpdateViewModel updateFile = await DownloadUpdateFile(game);
 
@@ -395,9 +393,9 @@ namespace Launcher.Core.Services
         /// Each folder under "patch" is a patch name, and the subfolder created most recently is
         /// taken as its version. Patch folders with no subfolders are left out.
         /// </summary>
-        private (string Name, string version)[] GetPatchsLocal(Share.Games game)
+        private (string Nome, string Caminho)[] GetPatchsLocal(Share.Games game)
         {
-            List<(string Name, string version)> dirs = new List<(string Name, string version)>();
+            List<(string Nome, string Caminho)> dirs = new List<(string Nome, string Caminho)>();
             var settings = settingsService.GetSettings(game);
             var diretorio = Path.Combine(settings.Diretorio, "patch");
 

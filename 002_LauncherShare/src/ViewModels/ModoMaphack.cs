@@ -3,13 +3,13 @@ namespace Launcher.Share.ViewModels
     using System.Windows;
 
     /// <summary>
-    /// Numeric values follow declaration order: simples 0, avancado 1, personalizado 2. Reordering
+    /// Numeric values follow declaration order: Simples 0, Avancado 1, Personalizado 2. Reordering
     /// the members changes them.
     /// </summary>
     public enum ModoMaphack
     {
-        simples,
-        avancado,
-        personalizado
+        Simples,
+        Avancado,
+        Personalizado
     }
 }
