@@ -88,31 +88,39 @@ namespace Launcher.Core.Services
         /// </summary>
         private async Task<FilesUpdateViewModel> DownloadUpdateFile(Share.Games game)
         {
-            if (!Directory.Exists(PathConstants.DirectoryUpdate))
+            var data = await DownloadCache(LinkConstants.FileNameUpdate(game), PathConstants.DirectoryUpdate, game.ToString());
+            return data is null ? null : JsonConvert.DeserializeObject<FilesUpdateViewModel>(data);
+        }
+
+        /// <summary>
+        /// Downloads url into the cache file and returns the cached text, or null when nothing has
+        /// ever been cached. An empty or failed download never overwrites the cache, so the
+        /// previous copy stays usable offline.
+        /// </summary>
+        private async Task<string> DownloadCache(string url, string directory, string fileName)
+        {
+            if (!Directory.Exists(directory))
             {
-                Directory.CreateDirectory(PathConstants.DirectoryUpdate);
+                Directory.CreateDirectory(directory);
             }
 
-            var fileName = game.ToString();
-            var pathUpdate = PathConstants.DirectoryUpdate + fileName;
+            var path = directory + fileName;
             var data = "";
             try
             {
-                data = await httpClient.GetStringAsync(LinkConstants.FileNameUpdate(game));
+                data = await httpClient.GetStringAsync(url);
             }
             catch
             {
                 //ignored
             }
 
-            // An empty or failed download never overwrites the cache, so the previous copy stays
-            // usable offline.
             if (!string.IsNullOrEmpty(data))
             {
-                File.WriteAllText(pathUpdate, data);
+                File.WriteAllText(path, data);
             }
 
-            return File.Exists(pathUpdate) ? JsonConvert.DeserializeObject<FilesUpdateViewModel>(File.ReadAllText(pathUpdate)) : null;
+            return File.Exists(path) ? File.ReadAllText(path) : null;
         }
 
         /// <summary>
@@ -123,29 +131,10 @@ namespace Launcher.Core.Services
         {
             log.Debug($"Obtendo notícias do jogo {game}");
 
-            if (!Directory.Exists(PathConstants.DirectoryNews))
-            {
-                Directory.CreateDirectory(PathConstants.DirectoryNews);
-            }
-
             var fileName = string.Format(PathConstants.FileNameNews, game);
-            var pathNoticias = PathConstants.DirectoryNews + fileName;
-            var data = "";
-            try
-            {
-                data = await httpClient.GetStringAsync(LinkConstants.FileNameNoticias(game));
-            }
-            catch
-            {
-                //ignored
-            }
+            var data = await DownloadCache(LinkConstants.FileNameNoticias(game), PathConstants.DirectoryNews, fileName);
 
-            if (!string.IsNullOrEmpty(data))
-            {
-                File.WriteAllText(pathNoticias, data);
-            }
-
-            return File.Exists(pathNoticias) ? JsonConvert.DeserializeObject<IEnumerable<GamesNoticias>>(File.ReadAllText(pathNoticias)) : Enumerable.Empty<GamesNoticias>();
+            return data is null ? Enumerable.Empty<GamesNoticias>() : JsonConvert.DeserializeObject<IEnumerable<GamesNoticias>>(data);
         }
 
         public IEnumerable<GamesLinks> GetLinks(Share.Games game)
@@ -270,9 +259,9 @@ namespace Launcher.Core.Services
             var betaBloqueado = false;
 
             var urlBeta = LinkConstants.FileNameBeta(game);
-            // Unlike the other downloads, a failure here is not caught, so an unreachable beta
-            // list makes ChecarUpdate throw instead of falling back to cached data.
-            var data = await new HttpClient().GetStringAsync(urlBeta);
+            // Cached like the update list; with nothing ever cached, an unreachable beta list
+            // makes ChecarUpdate throw.
+            var data = await DownloadCache(urlBeta, PathConstants.DirectoryUpdate, $"{game}.beta");
 
             var list = JsonConvert.DeserializeObject<List<BetaViewModel>>(data);
 

@@ -63,6 +63,18 @@ namespace Launcher.Tests
         }
 
         [Fact]
+        public async Task SemServidorChecarUpdateUsaOsCaches()
+        {
+            ServirListas();
+            Assert.True(await gamesService.ChecarUpdate(Games.Diablo2, "Padrao", new GamesUpdate(), true, new CodigoDigitado()));
+
+            servidor.Dispose();
+            Assert.True(await gamesService.ChecarUpdate(Games.Diablo2, "Padrao", new GamesUpdate(), false, new CodigoDigitado()));
+            Assert.False(await gamesService.ChecarUpdate(Games.Diablo2, "Teste", new GamesUpdate(), false, new CodigoDigitado { DataContext = "errado" }));
+            Assert.Equal(new[] { Language.codigo_avaliacao, Language.codigo_avaliacao }, janela.Dialogos);
+        }
+
+        [Fact]
         public async Task NoticiasEPatchsVemDoCacheSemServidor()
         {
             ServirListas();

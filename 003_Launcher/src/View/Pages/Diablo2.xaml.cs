@@ -115,15 +115,14 @@ public partial class Diablo2 : Page
             if (vm.Status == Share.Status.Desatualizado || vm.Status == Share.Status.AtualizadoOff || vm.Status == Share.Status.AtualizadoSkip)
             {
                 // An offline status first triggers a restore from the old install, and the status
-                // is set to Restaurando before the copy starts. Because of this, modoOffline below
-                // is always false after a recovery.
-                if (vm.Status == Share.Status.AtualizadoOff)
+                // is set to Restaurando before the copy starts, so modoOffline is read before it.
+                var modoOffline = vm.Status == Share.Status.AtualizadoOff;
+                if (modoOffline)
                 {
                     vm.Status = Share.Status.Restaurando;
                     await TryRecovery();
                 }
 
-                var modoOffline = vm.Status == Share.Status.AtualizadoOff;
                 var modoSkip = vm.Status == Share.Status.AtualizadoSkip;
 
                 // In these states the call only updates or repairs and never launches the game.
