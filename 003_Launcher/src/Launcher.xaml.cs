@@ -5,7 +5,6 @@ using Launcher.Share.Extensions;
 using Launcher.Share.Interfaces;
 using Launcher.Share.ViewModels;
 using log4net;
-using Wpf.Ui;
 using System;
 using System.Diagnostics;
 using System.Linq;

@@ -94,6 +94,30 @@ namespace Launcher.Tests
         }
 
         [Fact]
+        public async Task GameViewModelCarregaAPaginaDoJogo()
+        {
+            ServirListas();
+            var settings = Settings;
+            settings.Patch = "Teste";
+            settingsService.SetSettings(Games.Diablo2, settings);
+            var vm = new GameViewModel(Games.Diablo2, gamesService, settingsService, janela, log);
+
+            await vm.LoadData();
+
+            Assert.Equal(Status.Baixar, vm.Status);
+            Assert.Equal(("Teste", "2.0"), vm.Patch);
+            Assert.Equal(2, vm.Patchs.Length);
+            Assert.Equal("Novidade", vm.Noticias.Single().Titulo);
+            Assert.Equal(5, vm.Links.Count());
+            Assert.Equal(Language.descricao_diablo2, vm.Descricao);
+
+            settings.Patch = "Antigo";
+            settingsService.SetSettings(Games.Diablo2, settings);
+            await vm.LoadData();
+            Assert.Equal(("Padrao", "1.0"), vm.Patch);
+        }
+
+        [Fact]
         public void StatusSegueAPastaDoJogo()
         {
             Assert.Equal(Status.Baixar, gamesService.GetStatus(Games.Diablo2));

@@ -14,7 +14,6 @@ using System.Windows.Controls;
 using Process = System.Diagnostics.Process;
 using Launcher.Core.Resources;
 using Wpf.Ui.Controls;
-using Launcher.Core;
 
 namespace Launcher.View.Pages;
 

@@ -87,7 +87,7 @@ namespace Launcher.View.Pages
             }
 
             // The settings are saved first and then applied through Configure.
-            this.settingsService.SetSettings<Diablo2SettingsViewModel>(Games.Diablo_II, d2vm);
+            this.settingsService.SetSettings<Diablo2SettingsViewModel>(Games.Diablo2, d2vm);
             this.settingsService.Configure(d2vm);
 
             this.Close();

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Launcher.Share;
-using Launcher.Share.Enums;
 using Launcher.Share.Extensions;
 using Launcher.Share.ViewModels;
 

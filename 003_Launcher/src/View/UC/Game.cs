@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Launcher.Share;
-using Launcher.Share.Enums;
 using Launcher.Share.Extensions;
 using Launcher.Share.Helper;
 using Launcher.Share.ViewModels;
@@ -28,6 +27,19 @@ namespace Launcher.View.UC
             // This runs on every DataContext change and expects a GameViewModel. The load is
             // started without being awaited.
             gameViewModel.LoadData().ConfigureAwait(false);
+        }
+
+        private async void BtnDeletarClick(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                await gameViewModel.gamesService.DeletarJogo(gameViewModel.game);
+                await gameViewModel.LoadData();
+            }
+            catch (System.Exception ex)
+            {
+                gameViewModel.log.Error(ex);
+            }
         }
     }
 }
