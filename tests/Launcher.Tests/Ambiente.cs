@@ -71,9 +71,8 @@ namespace Launcher.Tests
         public Queue<ContentDialogResult> Respostas { get; } = new Queue<ContentDialogResult>();
         public List<string> Dialogos { get; } = new List<string>();
         public int Bloqueios { get; private set; }
-        public List<string> Paginas { get; } = new List<string>();
 
-        public void NavigateMenu(string page, object viewModel) => Paginas.Add(page);
+        public void NavigateMenu(string page, object viewModel) { }
         public void ToogleBlock() => Bloqueios++;
         public void ShowMenu() { }
 
