@@ -1,17 +1,21 @@
 using Launcher.Core.Resources;
 using Launcher.Helper;
 using Launcher.Share;
+using Launcher.Share.Commands;
 using log4net;
+using System;
+using System.Threading.Tasks;
+using System.Windows.Input;
 using Xunit;
 
 namespace Launcher.Tests
 {
-    public class LocaleHelperTests
+    public class ProgramaTests : IErrorHandler
     {
         [Fact]
         public void IdiomaEscolheAsStringsENoneMantem()
         {
-            var log = LogManager.GetLogger(typeof(LocaleHelperTests));
+            var log = LogManager.GetLogger(typeof(ProgramaTests));
             try
             {
                 LocaleHelper.SetLocaleCulture(Linguagem.EN, log);
@@ -25,6 +29,20 @@ namespace Launcher.Tests
             {
                 Language.Culture = null;
             }
+        }
+
+        private Exception erro;
+
+        void IErrorHandler.HandleError(Exception ex) => erro = ex;
+
+        [Fact]
+        public void ComandoEntregaOErroAoHandler()
+        {
+            ICommand comando = new AsyncCommand<string>(x => Task.FromException(new InvalidOperationException(x)), this);
+
+            comando.Execute("falhou");
+
+            Assert.Equal("falhou", erro?.Message);
         }
     }
 }
