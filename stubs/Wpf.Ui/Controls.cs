@@ -11,8 +11,6 @@ namespace Wpf.Ui.Controls
 {
     public enum ControlAppearance
     {
-        Primary,
-        Secondary,
         Info
     }
 
