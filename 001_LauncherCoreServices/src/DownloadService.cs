@@ -22,6 +22,8 @@ namespace Launcher.Core.Services
 
         private GamesUpdate games;
 
+        private Exception erroDownload;
+
         public DownloadService(ILog log)
         {
             this.log = log;
@@ -49,13 +51,17 @@ namespace Launcher.Core.Services
         {
             log.Debug($"Download do arquivo {Arquivo} via {URL}");
             this.games = games;
+            erroDownload = null;
             await downloader.DownloadFileTaskAsync(URL, Arquivo);
+            // A failed or cancelled download is only reported to OnDownloadFileCompleted, so it is thrown here.
+            if (erroDownload != null) throw erroDownload;
         }
 
         private void OnDownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             log.Debug($"Download Evento: {JsonConvert.SerializeObject(e)}");
             log.Debug($"Download completo: {JsonConvert.SerializeObject(sender)}");
+            erroDownload = e.Cancelled ? e.Error ?? new OperationCanceledException() : e.Error;
             games.IsDownload = false;
             games.Completo = 0;
             games.Download = games.File = string.Empty;
@@ -113,7 +119,7 @@ namespace Launcher.Core.Services
                 }
                 return true;
             }
-            foreach (var item in arquivos.Where(x => !install && !x.OnlyInInstall))
+            foreach (var item in arquivos.Where(x => install || !x.OnlyInInstall))
             {
                 var file = pathGame + item.Arquivo;
                 if (!IsInsideDirectory(pathGame, file))

@@ -221,9 +221,11 @@ namespace Launcher.Core.Services
                 Battlenet_config.SetValue("Battle.net Gateways", gateway, Microsoft.Win32.RegistryValueKind.Binary);
                 Battlenet_config.SetValue("Diablo II Battle.net Gateways", gateway, Microsoft.Win32.RegistryValueKind.Binary);
             }
+            Battlenet_config.Dispose();
 
             // Override and BNETIP values are removed from both the 32-bit view under HKLM and
-            // HKCU. The HKLM entries need write access to that hive.
+            // HKCU. The HKLM entries need write access to that hive: without it they are logged
+            // and left, and the other entries are still removed.
             var keysToDelete = new (Microsoft.Win32.RegistryKey rootKey, string subKey, string valueName)[]
             {
                 (Microsoft.Win32.Registry.LocalMachine, "Software\\Wow6432Node\\Blizzard Entertainment\\Diablo II", "BNETIP"),
@@ -234,7 +236,14 @@ namespace Launcher.Core.Services
 
             foreach (var (rootKey, subKey, valueName) in keysToDelete)
             {
-                DeleteRegistryValueIfExists(rootKey, subKey, valueName);
+                try
+                {
+                    DeleteRegistryValueIfExists(rootKey, subKey, valueName);
+                }
+                catch (System.Security.SecurityException ex)
+                {
+                    log.Error(ex);
+                }
             }
         }
 
@@ -243,7 +252,7 @@ namespace Launcher.Core.Services
         /// </summary>
         private static void DeleteRegistryValueIfExists(Microsoft.Win32.RegistryKey rootKey, string subKey, string valueName)
         {
-            var regKey = rootKey.OpenSubKey(subKey, true);
+            using var regKey = rootKey.OpenSubKey(subKey, true);
             if (regKey != null)
             {
                 var getValue = regKey.GetValue(valueName);
@@ -319,11 +328,11 @@ namespace Launcher.Core.Services
                     return false;
                 }
 
-                // The window is blocked during the delete and unblocked after it. An exception
-                // outside the per-item catches would skip the second toggle.
+                // The window is blocked during the delete and unblocked after it, also when an
+                // exception outside the per-item catches ends the delete.
                 mainWindow.ToogleBlock();
 
-                await Task.Run(() =>
+                var exclusao = Task.Run(() =>
                 {
                     var di = new DirectoryInfo(settings.Diretorio);
 
@@ -357,7 +366,14 @@ namespace Launcher.Core.Services
                     }
                 });
 
-                mainWindow.ToogleBlock();
+                try
+                {
+                    await exclusao;
+                }
+                finally
+                {
+                    mainWindow.ToogleBlock();
+                }
             }
 
             // Also true when the directory was already missing, since nothing is left to delete.

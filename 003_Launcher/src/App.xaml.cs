@@ -68,7 +68,7 @@ namespace Launcher
             }
             catch (Exception ex)
             {
-                log.Error(ex);
+                (log ?? LogHelper.GetLog(false)).Error(ex);
                 this.Shutdown();
             }
         }

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
-using System.Runtime.ExceptionServices;
 using System.Threading.Tasks;
 
 namespace Downloader
@@ -51,8 +50,8 @@ namespace Downloader
         }
 
         /// <summary>
-        /// Downloads address into fileName, creating its folder. A failure is reported through
-        /// DownloadFileCompleted and then thrown.
+        /// Downloads address into fileName, creating its folder. A failure is not thrown: it is
+        /// reported through DownloadFileCompleted, in the event's Error.
         /// </summary>
         public async Task DownloadFileTaskAsync(string address, string fileName)
         {
@@ -91,10 +90,6 @@ namespace Downloader
                 error = ex;
             }
             DownloadFileCompleted?.Invoke(this, new AsyncCompletedEventArgs(error, false, null));
-            if (error != null)
-            {
-                ExceptionDispatchInfo.Capture(error).Throw();
-            }
         }
     }
 }

@@ -4,6 +4,7 @@ using Launcher.Share.ViewModels;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -48,8 +49,12 @@ namespace Launcher.Tests
             Assert.False(update.IsDownload);
 
             Assert.True(await downloadService.ChecarUpdate(arquivos, Games.Diablo2, update, false));
+            Assert.False(await downloadService.ChecarUpdate(arquivos, Games.Diablo2, update, false, install: true));
             await downloadService.ChecarUpdate(arquivos, Games.Diablo2, update, true, install: true);
             Assert.Equal("instalacao", Ler("instalacao.txt"));
+
+            var faltando = new FilesViewModel { Arquivo = "faltando.txt", URL = servidor.Url + "arquivos/faltando.txt" };
+            await Assert.ThrowsAsync<HttpRequestException>(() => downloadService.ChecarUpdate(new[] { faltando }, Games.Diablo2, update, true));
         }
     }
 }

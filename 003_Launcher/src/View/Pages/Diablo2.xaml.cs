@@ -8,6 +8,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -241,7 +242,7 @@ public partial class Diablo2 : Page
         // names can be joined onto it directly.
         var pathGame = $"{PathConstants.GetDirectoryGame(Games.Diablo2)}Save\\";
 
-        RegistryKey? key = Registry.CurrentUser.OpenSubKey($@"Software\Blizzard Entertainment\Diablo II", true);
+        using RegistryKey? key = Registry.CurrentUser.OpenSubKey($@"Software\Blizzard Entertainment\Diablo II", true);
         if (key != null)
         {
             var pathRegistry = key.GetValue("Save Path");
@@ -257,6 +258,7 @@ public partial class Diablo2 : Page
 
                 var oldPathString = pathRegistry.ToString();
 
+                var copiado = true;
                 if (Directory.Exists(oldPathString))
                 {
                     var files = Directory.GetFiles(oldPathString);
@@ -266,21 +268,24 @@ public partial class Diablo2 : Page
                         try
                         {
                             // Each copy overwrites files of the same name. A failure on one file
-                            // is logged and the loop goes on, so one locked file does not stop the
-                            // registry update below.
+                            // is logged and the loop goes on with the other files.
                             string newFilePath = pathGame + file.Split('\\').LastOrDefault();
                             File.Copy(file, newFilePath, true);
                         }
                         catch (Exception ex)
                         {
+                            copiado = false;
                             vm.log.Error(ex);
                         }
                     }
                 }
 
-                // The registry is updated even if some copies failed, so those saves stay only in
-                // the old folder.
-                key.SetValue("Save Path", pathGame);
+                // The registry is pointed at the new folder only when every save was copied, so the
+                // game never loses sight of a save; a failed copy is tried again on the next launch.
+                if (copiado)
+                {
+                    key.SetValue("Save Path", pathGame);
+                }
             }
         }
     }
@@ -288,16 +293,15 @@ public partial class Diablo2 : Page
     {
         var pathGame = $"{PathConstants.GetDirectoryGame(Games.Diablo2)}";
 
-        RegistryKey? key = Registry.CurrentUser.OpenSubKey($@"Software\Blizzard Entertainment\Diablo II", true);
+        using RegistryKey? key = Registry.CurrentUser.OpenSubKey($@"Software\Blizzard Entertainment\Diablo II", true);
         if (key != null)
         {
             var pathRegistry = key.GetValue("Save Path");
             if (pathRegistry != null)
             {
-                // Every "Save" substring is removed from the registry path to get back to the old
-                // game folder. For example, "C:\D2\Save\" becomes "C:\D2\\", and that path still
-                // resolves as a directory.
-                var oldPathString = pathRegistry.ToString().Replace("Save", string.Empty);
+                // The last "Save" folder is removed from the registry path to get back to the old
+                // game folder. For example, "C:\Saved Games\D2\Save\" becomes "C:\Saved Games\D2\".
+                var oldPathString = Regex.Replace(pathRegistry.ToString(), @"Save\\?$", string.Empty);
 
                 if (Directory.Exists(oldPathString))
                 {
