@@ -379,7 +379,7 @@ namespace Launcher.Core.Services
             // Also true when the directory was already missing, since nothing is left to delete.
             return true;
         }
-        public async Task<(string Nome, string Caminho)[]> GetPatchs(Share.Games game)
+        public async Task<(string Nome, string Versao)[]> GetPatchs(Share.Games game)
         {
             FilesUpdateViewModel updateFile = await DownloadUpdateFile(game);
 
@@ -398,9 +398,9 @@ namespace Launcher.Core.Services
         /// Each folder under "patch" is a patch name, and the subfolder created most recently is
         /// taken as its version. Patch folders with no subfolders are left out.
         /// </summary>
-        private (string Nome, string Caminho)[] GetPatchsLocal(Share.Games game)
+        private (string Nome, string Versao)[] GetPatchsLocal(Share.Games game)
         {
-            List<(string Nome, string Caminho)> dirs = new List<(string Nome, string Caminho)>();
+            List<(string Nome, string Versao)> dirs = new List<(string Nome, string Versao)>();
             var settings = settingsService.GetSettings(game);
             var diretorio = Path.Combine(settings.Diretorio, "patch");
 
@@ -410,12 +410,12 @@ namespace Launcher.Core.Services
                 foreach (var item in dir_info.GetDirectories("*", SearchOption.TopDirectoryOnly))
                 {
                     var nome = item.Name;
-                    var patch = item.GetDirectories("*", SearchOption.TopDirectoryOnly)
+                    var versao = item.GetDirectories("*", SearchOption.TopDirectoryOnly)
                         .OrderByDescending(x => x.CreationTime)
                         .FirstOrDefault()?.Name;
 
-                    if (patch != null)
-                        dirs.Add((nome, patch));
+                    if (versao != null)
+                        dirs.Add((nome, versao));
                 }
             }
 

@@ -17,7 +17,7 @@ public interface IGamesService
     void RegistrarGateway(Games game);
     Task<bool> DeletarJogo(Games game);
     /// <summary>
-    /// Each patch is a named tuple, so callers read Nome and Caminho rather than Item1 and Item2.
+    /// Each patch is a named tuple, so callers read Nome and Versao rather than Item1 and Item2.
     /// </summary>
-    Task<(string Nome, string Caminho)[]> GetPatchs(Games game);
+    Task<(string Nome, string Versao)[]> GetPatchs(Games game);
 }

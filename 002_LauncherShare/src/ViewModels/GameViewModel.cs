@@ -19,8 +19,8 @@ public class GameViewModel : ViewModelBase
 
     private Status status;
     private bool isCorrupted;
-    private (string Nome, string Caminho) patch;
-    private (string Nome, string Caminho)[] patchs;
+    private (string Nome, string Versao) patch;
+    private (string Nome, string Versao)[] patchs;
     private string descricao;
     private IEnumerable<GamesNoticias> noticias;
     private IEnumerable<GamesLinks> links;
@@ -37,8 +37,8 @@ public class GameViewModel : ViewModelBase
     public GamesUpdate Update { get; } = new();
     public Status Status { get => status; set => Set(ref status, value); }
     public bool IsCorrupted { get => isCorrupted; set => Set(ref isCorrupted, value); }
-    public (string Nome, string Caminho) Patch { get => patch; set => Set(ref patch, value); }
-    public (string Nome, string Caminho)[] Patchs { get => patchs; set => Set(ref patchs, value); }
+    public (string Nome, string Versao) Patch { get => patch; set => Set(ref patch, value); }
+    public (string Nome, string Versao)[] Patchs { get => patchs; set => Set(ref patchs, value); }
     public string Descricao { get => descricao; set => Set(ref descricao, value); }
     public IEnumerable<GamesNoticias> Noticias { get => noticias; set => Set(ref noticias, value); }
     public IEnumerable<GamesLinks> Links { get => links; set => Set(ref links, value); }
