@@ -353,11 +353,11 @@ namespace Launcher.Core.Services
 
                     // Longest paths first, so children are removed before their parents. The root
                     // directory itself is not in this list and stays.
-                    foreach (var file in di.GetDirectories("*", SearchOption.AllDirectories).OrderByDescending(x => x.FullName.Length))
+                    foreach (var pasta in di.GetDirectories("*", SearchOption.AllDirectories).OrderByDescending(x => x.FullName.Length))
                     {
                         try
                         {
-                            file.Delete();
+                            pasta.Delete();
                         }
                         catch (Exception ex)
                         {

@@ -127,9 +127,7 @@ public partial class Diablo2 : Page
 
                 // In these states the call only updates or repairs and never launches the game.
                 // The user has to press play again once the status is Atualizado.
-                jogoAberto = await vm.gamesService.ChecarUpdate(Games.Diablo2, vm.Patch.Nome, vm.Update, true, new Bloqueio(), modoOffline, modoSkip);
-
-                if (jogoAberto)
+                if (await vm.gamesService.ChecarUpdate(Games.Diablo2, vm.Patch.Nome, vm.Update, true, new Bloqueio(), modoOffline, modoSkip))
                 {
                     vm.Status = Share.Status.Atualizado;
                     vm.IsCorrupted = false;
@@ -137,10 +135,10 @@ public partial class Diablo2 : Page
                 return;
             }
 
-            jogoAberto = await vm.gamesService.ChecarUpdate(Games.Diablo2, vm.Patch.Nome, vm.Update, false, new Bloqueio(), false, false);
-            vm.Status = jogoAberto ? Share.Status.Atualizado : Share.Status.Desatualizado;
+            var atualizado = await vm.gamesService.ChecarUpdate(Games.Diablo2, vm.Patch.Nome, vm.Update, false, new Bloqueio(), false, false);
+            vm.Status = atualizado ? Share.Status.Atualizado : Share.Status.Desatualizado;
 
-            if (jogoAberto)
+            if (atualizado)
             {
                 ExecutarJogo();
             }
