@@ -79,7 +79,7 @@ namespace Launcher.Core.Services
             games.IsDownload = true;
             games.Completo = 0;
             games.Download = string.Empty;
-            games.File = e.FileName.Split(new char[] { '\\' })?.LastOrDefault();
+            games.File = e.FileName.Split('\\').LastOrDefault();
         }
 
         public async Task<bool> ChecarUpdate(IEnumerable<FilesViewModel> arquivos, Games game, GamesUpdate games, bool baixar, bool install = false, bool recovery = false)
@@ -93,7 +93,7 @@ namespace Launcher.Core.Services
             if (!install)
             {
                 log.Debug($"Obtendo arquivos somente de atualização");
-                arquivos = arquivos.Where(x => !install && !x.OnlyInInstall);
+                arquivos = arquivos.Where(x => !x.OnlyInInstall);
             }
             if (baixar)
             {

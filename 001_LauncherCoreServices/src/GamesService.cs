@@ -52,7 +52,7 @@ namespace Launcher.Core.Services
 
             // Only runs when the patch has files of its own; otherwise the base files are used as
             // they are.
-            if (patch?.Arquivos?.Any() == true)
+            if (patch.Arquivos.Any())
             {
                 // Files from the patch and the base list that share a file name collapse to one
                 // entry, keeping the one with the longest URL, so a patch entry replaces the base
@@ -255,8 +255,7 @@ namespace Launcher.Core.Services
             using var regKey = rootKey.OpenSubKey(subKey, true);
             if (regKey != null)
             {
-                var getValue = regKey.GetValue(valueName);
-                if (getValue != null)
+                if (regKey.GetValue(valueName) != null)
                 {
                     regKey.DeleteValue(valueName);
                 }

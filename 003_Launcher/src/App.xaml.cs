@@ -36,7 +36,7 @@ namespace Launcher
             try
             {
                 SettingsService settingsService = new();
-                var settingsViewModel = ((LauncherSettingsViewModel)settingsService.GetSettings(Games.Launcher));
+                var settingsViewModel = (LauncherSettingsViewModel)settingsService.GetSettings(Games.Launcher);
                 log = LogHelper.GetLog(settingsViewModel.ModoDebug);
 
                 // Only one copy may run: when another launcher process exists, this one logs its

@@ -111,8 +111,7 @@ namespace Launcher
                 dialog.SecondaryButtonAppearance = ControlAppearance.Info;
             }
 
-            var result = await dialog.ShowAsync();
-            return result;
+            return await dialog.ShowAsync();
         }
 
         public void ShowMenu()
@@ -120,13 +119,13 @@ namespace Launcher
             // The settings are read again on each call, so visibility follows the latest saved
             // game list. Items without a Tag keep their visibility. Tagged items show only when
             // their tag is listed in Games.
-            var settings = ((LauncherSettingsViewModel)settingsService.GetSettings(Games.Launcher));
+            var settings = (LauncherSettingsViewModel)settingsService.GetSettings(Games.Launcher);
 
-            foreach (var item in this.Menu.MenuItems)
+            foreach (NavigationViewItem item in this.Menu.MenuItems)
             {
-                if (((NavigationViewItem)item).Tag != null)
+                if (item.Tag != null)
                 {
-                    ((UIElement)item).Visibility = settings.Games.Contains(((NavigationViewItem)item).Tag.ToString()) ? Visibility.Visible : Visibility.Collapsed;
+                    item.Visibility = settings.Games.Contains(item.Tag.ToString()) ? Visibility.Visible : Visibility.Collapsed;
                 }
             }
         }

@@ -240,7 +240,7 @@ public partial class Diablo2 : Page
         // names can be joined onto it directly.
         var pathGame = $"{PathConstants.GetDirectoryGame(Games.Diablo2)}Save\\";
 
-        using RegistryKey? key = Registry.CurrentUser.OpenSubKey($@"Software\Blizzard Entertainment\Diablo II", true);
+        using RegistryKey? key = Registry.CurrentUser.OpenSubKey(@"Software\Blizzard Entertainment\Diablo II", true);
         if (key != null)
         {
             var pathRegistry = key.GetValue("Save Path");
@@ -289,9 +289,9 @@ public partial class Diablo2 : Page
     }
     private async Task TryRecovery()
     {
-        var pathGame = $"{PathConstants.GetDirectoryGame(Games.Diablo2)}";
+        var pathGame = PathConstants.GetDirectoryGame(Games.Diablo2);
 
-        using RegistryKey? key = Registry.CurrentUser.OpenSubKey($@"Software\Blizzard Entertainment\Diablo II", true);
+        using RegistryKey? key = Registry.CurrentUser.OpenSubKey(@"Software\Blizzard Entertainment\Diablo II", true);
         if (key != null)
         {
             var pathRegistry = key.GetValue("Save Path");

@@ -40,7 +40,7 @@ namespace Launcher.View.Pages
 
         public void LoadData()
         {
-            Diablo2SettingsViewModel d2vm = ((Diablo2SettingsViewModel)this.DataContext);
+            Diablo2SettingsViewModel d2vm = (Diablo2SettingsViewModel)this.DataContext;
 
             // Any other mode leaves all three radio buttons unchecked.
             switch (d2vm.ModoMaphack)
@@ -65,7 +65,7 @@ namespace Launcher.View.Pages
 
         private void ButtonSavarClick(object sender, RoutedEventArgs e)
         {
-            Diablo2SettingsViewModel d2vm = ((Diablo2SettingsViewModel)this.DataContext);
+            Diablo2SettingsViewModel d2vm = (Diablo2SettingsViewModel)this.DataContext;
 
             // The enum name is stored as text, not as a Linguagem value.
             d2vm.Idioma = this.ComboBoxIdioma.Text;
