@@ -119,7 +119,7 @@ namespace Launcher.Core.Services
                 }
                 return true;
             }
-            foreach (var item in arquivos.Where(x => install || !x.OnlyInInstall))
+            foreach (var item in arquivos)
             {
                 var file = pathGame + item.Arquivo;
                 if (!IsInsideDirectory(pathGame, file))
